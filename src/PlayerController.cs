@@ -32,9 +32,11 @@ namespace Neolttwigi
             velocity -= gravity * Time.deltaTime;
             Vector3 position = transform.position;
             position.y += velocity * Time.deltaTime;
-            isJumping = position.y > groundY;
-            if (!isJumping)
-                position.y = groundY; //착지
+            if (position.y <= groundY) //착지
+            {
+                position.y = groundY;
+                isJumping = false;
+            }
             transform.position = position;
 
             if (!isJumping)
