@@ -83,8 +83,7 @@ namespace Neolttwigi
         {
             SetTriggerAnimator(player, PlayerAnimation.Idle);
             // Each NPC jump gets a random power from 20 to 100.
-            float jumpPower = Random.Range(20f, 100f);
-            npcPlayer.Jump(jumpPower);
+            npcPlayer.Jump(Random.Range(20f, 100f));
         }
 
 
