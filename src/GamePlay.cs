@@ -136,7 +136,7 @@ namespace Neolttwigi
                 yield return null; //다음 프레임 대기
             }
 
-            gameState = GamePlay.PlayState.GameOver;
+            gameState = PlayState.GameOver;
             Debug.Log("게임 종료");
             //게임 종료 호출하기
             GameManager.instance.OnClickGameOver();//게임 종료 팝업
@@ -167,7 +167,7 @@ namespace Neolttwigi
                 }
                 // Releases while the player is still airborne are ignored and keep the current
                 // charge.
-                if (((Input.GetKeyUp(KeyCode.Space) || Input.GetMouseButtonUp(0)) && !player.isJumping))//키에서 때는 경우
+                if ((Input.GetKeyUp(KeyCode.Space) || Input.GetMouseButtonUp(0)) && !player.isJumping)//키에서 때는 경우
                 {
                     // A release outside the window, including a second release after a success,
                     // counts as a miss.
