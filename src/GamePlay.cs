@@ -241,9 +241,9 @@ namespace Neolttwigi
             // Pads to at least three digits, so 50 shows as 050.
             scoreText.text = string.Format("{0:000}", score);
             if (addedScore < 0)
-                addedScoreText.text = string.Format("{0}{1}", "-", Mathf.Abs(addedScore));
+                addedScoreText.text = "-" + Mathf.Abs(addedScore);
             else
-                addedScoreText.text = string.Format("{0}{1}", "+", Mathf.Abs(addedScore));
+                addedScoreText.text = "+" + Mathf.Abs(addedScore);
 
             addedScoreText.gameObject.SetActive(true);
         }
